@@ -6,7 +6,9 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Polly;
+using Polly.CircuitBreaker;
 using Polly.RateLimiting;
+using Polly.Timeout;
 
 namespace ixronex.Libraries.RestClient.Tests;
 
@@ -165,5 +167,30 @@ public class JsonRestClientTests
 
         Assert.Equal("GET", (await first)!.Method);
         Assert.Equal(1, handler.Calls);
+    }
+
+    [Fact]
+    public async Task TimeoutEndsSlowCall()
+    {
+        var handler = new TestHandler(async (_, token) => { await Task.Delay(Timeout.Infinite, token); return new HttpResponseMessage(); });
+        var client = Create(handler, new ResiliencyOptions { UseTimeoutPolicy = true, TimeoutSeconds = 1 });
+
+        await Assert.ThrowsAsync<TimeoutRejectedException>(() => client.GetAsync<Echo>("items"));
+
+        Assert.Equal(["timeout"], client.Hooks);
+    }
+
+    [Fact]
+    public async Task CircuitBreakerOpensAfterThreshold()
+    {
+        var handler = new TestHandler((_, _) => throw new HttpRequestException("down"));
+        var client = Create(handler, new ResiliencyOptions { UseCircuitBreakerPolicy = true, CircuitBreakerFailureThreshold = 2 });
+
+        await Assert.ThrowsAsync<HttpRequestException>(() => client.GetAsync<Echo>("items"));
+        await Assert.ThrowsAsync<HttpRequestException>(() => client.GetAsync<Echo>("items"));
+        await Assert.ThrowsAsync<BrokenCircuitException>(() => client.GetAsync<Echo>("items"));
+
+        Assert.Equal(2, handler.Calls);
+        Assert.Equal(["opened"], client.Hooks);
     }
 }

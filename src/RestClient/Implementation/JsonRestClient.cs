@@ -223,7 +223,7 @@ public abstract class JsonRestClient : IJsonRestClient
     }
 
     /// <summary>
-    /// Creates a <see cref="HttpRequestMessage" /> instance to be used in <see cref="RunDefaultAsync(string, HttpMethod, HttpContent)" />.
+    /// Creates a <see cref="HttpRequestMessage" /> instance to be used in <see cref="RunDefaultAsync(string, HttpMethod, HttpContent, CancellationToken)" />.
     /// </summary>
     /// <param name="relativeUrl">Relative URL to the endpoint.</param>
     /// <param name="method">HTTP method.</param>
@@ -241,7 +241,7 @@ public abstract class JsonRestClient : IJsonRestClient
     }
 
     /// <summary>
-    /// Creates a <see cref="HttpRequestMessage" /> instance to be used in <see cref="RunDefaultAsync(string, HttpMethod, HttpContent)" />.
+    /// Creates a <see cref="HttpRequestMessage" /> instance to be used in <see cref="RunDefaultAsync(string, HttpMethod, HttpContent, CancellationToken)" />.
     /// </summary>
     /// <param name="relativeUrl">Relative URL to the endpoint.</param>
     /// <param name="method">HTTP method.</param>
@@ -257,7 +257,7 @@ public abstract class JsonRestClient : IJsonRestClient
     }
 
     /// <summary>
-    /// Creates a <see cref="HttpRequestMessage" /> instance to be used in <see cref="RunDefaultAsync(string, HttpMethod)" />.
+    /// Creates a <see cref="HttpRequestMessage" /> instance to be used in <see cref="RunDefaultAsync(string, HttpMethod, CancellationToken)" />.
     /// </summary>
     /// <param name="relativeUrl">Relative URL to the endpoint.</param>
     /// <param name="method">HTTP method.</param>
@@ -279,16 +279,17 @@ public abstract class JsonRestClient : IJsonRestClient
     /// Runs the default logic to send a request to the server. This is executed when no resiliency pipeline or policies are configured.
     /// </summary>
     /// <param name="message">The message to send.</param>
-    protected virtual async ValueTask<HttpResponseMessage> RunDefaultAsync(HttpRequestMessage message)
+    /// <param name="cancellationToken">Token that cancels the request, such as the one a resilience pipeline hands on.</param>
+    protected virtual async ValueTask<HttpResponseMessage> RunDefaultAsync(HttpRequestMessage message, CancellationToken cancellationToken = default)
     {
         await BeforeRequestAsync(message);
         try
         {
-            var result = await HttpClient.SendAsync(message);
+            var result = await HttpClient.SendAsync(message, cancellationToken);
             await AfterResponseReveivedAsync(result);
             return result;
         }
-        catch (Exception e)
+        catch (Exception e) when (!cancellationToken.IsCancellationRequested)
         {
             throw new HttpRequestException("Could not perform request.", e);
         }
@@ -299,11 +300,12 @@ public abstract class JsonRestClient : IJsonRestClient
     /// </summary>
     /// <param name="relativeUrl">Relative URL to the API endpoint.</param>
     /// <param name="method">The HTTP method to use.</param>
+    /// <param name="cancellationToken">Token that cancels the request, such as the one a resilience pipeline hands on.</param>
     /// <returns>The unformatted response body.</returns>
-    protected virtual async ValueTask<HttpResponseMessage> RunDefaultAsync(string relativeUrl, HttpMethod method)
+    protected virtual async ValueTask<HttpResponseMessage> RunDefaultAsync(string relativeUrl, HttpMethod method, CancellationToken cancellationToken = default)
     {
         var message = CreateRequestMessage(relativeUrl, method);
-        return await RunDefaultAsync(message);
+        return await RunDefaultAsync(message, cancellationToken);
     }
 
     /// <summary>
@@ -635,8 +637,9 @@ public abstract class JsonRestClient : IJsonRestClient
     /// <param name="relativeUrl">Relative URL to the API endpoint.</param>
     /// <param name="method">The HTTP method to use.</param>
     /// <param name="requestContent"><see cref="HttpContent"/> instance to share with the server.</param>
+    /// <param name="cancellationToken">Token that cancels the request, such as the one a resilience pipeline hands on.</param>
     /// <returns>The unformatted response body.</returns>
-    protected virtual async ValueTask<HttpResponseMessage> RunDefaultAsync(string relativeUrl, HttpMethod method, HttpContent requestContent)
+    protected virtual async ValueTask<HttpResponseMessage> RunDefaultAsync(string relativeUrl, HttpMethod method, HttpContent requestContent, CancellationToken cancellationToken = default)
     {
         var message = CreateRequestMessage(relativeUrl, method, requestContent);
         await BeforeRequestAsync(message);
@@ -644,12 +647,12 @@ public abstract class JsonRestClient : IJsonRestClient
         try
         {
             Logger?.LogDebug("Sending request to {Address}.", GetAbsoluteUri(message.RequestUri));
-            var result = await HttpClient.SendAsync(message);
+            var result = await HttpClient.SendAsync(message, cancellationToken);
             Logger?.LogDebug("Received resoine from {Address} with code {StatusCode}.", GetAbsoluteUri(message.RequestUri), result.StatusCode);
             await AfterResponseReveivedAsync(result);
             return result;
         }
-        catch (Exception e)
+        catch (Exception e) when (!cancellationToken.IsCancellationRequested)
         {
             throw new HttpRequestException("Could not perform request.", e);
         }
@@ -753,6 +756,8 @@ public abstract class JsonRestClient : IJsonRestClient
             var circuitBreakerOptions = new Polly.CircuitBreaker.CircuitBreakerStrategyOptions()
             {
                 BreakDuration = TimeSpan.FromSeconds(Options.Resiliency.CircuitBreakerDurationSeconds),
+                FailureRatio = 1,
+                MinimumThroughput = Options.Resiliency.CircuitBreakerFailureThreshold,
                 OnOpened = OnCircuitBreakerOpened,
                 OnHalfOpened = OnCircuitBreakerHalfOpened,
                 OnClosed = OnCircuitBreakerReset,
@@ -829,7 +834,7 @@ public abstract class JsonRestClient : IJsonRestClient
     /// </remarks>
     protected virtual async ValueTask<HttpResponseMessage> RunResilientAsync(string relativeUrl, HttpMethod method)
     {
-        return await GetResiliencyPipeline().ExecuteAsync<HttpResponseMessage>(async _ => await RunDefaultAsync(relativeUrl, method)) ?? throw new ApplicationException("Could not execute HTTP request.");
+        return await GetResiliencyPipeline().ExecuteAsync<HttpResponseMessage>(async token => await RunDefaultAsync(relativeUrl, method, token)) ?? throw new ApplicationException("Could not execute HTTP request.");
     }
 
     /// <summary>
@@ -843,7 +848,7 @@ public abstract class JsonRestClient : IJsonRestClient
     /// </remarks>
     protected virtual async ValueTask<HttpResponseMessage> RunResilientAsync(HttpRequestMessage message)
     {
-        return await GetResiliencyPipeline().ExecuteAsync<HttpResponseMessage>(async _ => await RunDefaultAsync(message)) ?? throw new ApplicationException("Could not execute HTTP request.");
+        return await GetResiliencyPipeline().ExecuteAsync<HttpResponseMessage>(async token => await RunDefaultAsync(message, token)) ?? throw new ApplicationException("Could not execute HTTP request.");
     }
 
     /// <summary>
@@ -859,7 +864,7 @@ public abstract class JsonRestClient : IJsonRestClient
     /// </remarks>
     protected virtual async ValueTask<HttpResponseMessage> RunResilientAsync(string relativeUrl, HttpMethod method, HttpContent requestBody)
     {
-        return await GetResiliencyPipeline().ExecuteAsync<HttpResponseMessage>(async _ => await RunDefaultAsync(relativeUrl, method, requestBody)) ?? throw new ApplicationException("Could not execute HTTP request.");
+        return await GetResiliencyPipeline().ExecuteAsync<HttpResponseMessage>(async token => await RunDefaultAsync(relativeUrl, method, requestBody, token)) ?? throw new ApplicationException("Could not execute HTTP request.");
     }
 
     /// <summary>
