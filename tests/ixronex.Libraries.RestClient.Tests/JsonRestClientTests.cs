@@ -69,11 +69,13 @@ public class JsonRestClientTests
         var fromItem = await client.PerformDynamicRequestAsync("items", HttpMethod.Put, new Item("c"));
         var fromMessage = await client.PerformDynamicRequestAsync(new HttpRequestMessage(HttpMethod.Delete, "items/2"));
         var withoutBody = await client.PerformDynamicRequestAsync("items", HttpMethod.Get);
+        var fromContent = await client.PerformDynamicRequestAsync<object>("items", HttpMethod.Post, new StringContent("{}"));
 
         Assert.Equal("{}", fromString!["body"].GetString());
         Assert.Equal("{\"itemName\":\"c\"}", fromItem!["body"].GetString());
         Assert.Equal("/items/2", fromMessage!["path"].GetString());
         Assert.Equal(JsonValueKind.Null, withoutBody!["body"].ValueKind);
+        Assert.Equal(("POST", "/items"), (fromContent!["method"].GetString(), fromContent["path"].GetString()));
     }
 
     [Fact]
@@ -118,7 +120,7 @@ public class JsonRestClientTests
         var echo = await new TestClient("api", services).PostAsync<Echo>("items", new StringContent("{}"));
 
         Assert.Equal(("POST", "{}"), (echo!.Method, echo.Body));
-        Assert.Equal("Sending request to http://api.test/items.", logger.Lines[0]);
+        Assert.Equal(["Sending request to http://api.test/items.", "Received resoine from http://api.test/items with code OK."], logger.Lines);
         Assert.Throws<ApplicationException>(() => new TestClient("unknown", services));
     }
 

@@ -469,7 +469,7 @@ public abstract class JsonRestClient : IJsonRestClient
     /// <inheritdoc cref="IJsonRestClient.PerformDynamicRequestAsync{TRequest}(string, HttpMethod, HttpContent)"/>
     public async Task<IDictionary<string, JsonElement>?> PerformDynamicRequestAsync<TRequest>(string relativeUrl, HttpMethod method, HttpContent requestContent)
     {
-        dynamic result = await PerformRequestAsync<dynamic>(relativeUrl, method, requestContent);
+        var result = await PerformRequestAsync<IDictionary<string, JsonElement>>(relativeUrl, method, requestContent);
         return result;
     }
 
@@ -665,7 +665,7 @@ public abstract class JsonRestClient : IJsonRestClient
     /// <returns>A combined uri based on the relative one that can be used in applications other than the <see cref="HttpClient"/> instance.</returns>
     private Uri? GetAbsoluteUri(Uri? relativeUri)
     {
-        return relativeUri is not null ? new($"{HttpClient.BaseAddress}{relativeUri}") : null;
+        return relativeUri is not null ? relativeUri.IsAbsoluteUri ? relativeUri : new($"{HttpClient.BaseAddress}{relativeUri}") : null;
     }
 
     /// <summary>
