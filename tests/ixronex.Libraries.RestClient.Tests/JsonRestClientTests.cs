@@ -154,6 +154,12 @@ public class JsonRestClientTests
 
         Assert.Equal(("GET", 2), (echo!.Method, handler.Calls));
         Assert.Equal(["retry", "success"], client.Hooks);
+
+        failures = 1;
+        var message = new HttpRequestMessage(HttpMethod.Post, "items") { Content = new StringContent("{}") };
+        message.Headers.Add("X-Test", "a");
+        echo = await client.PerformRequestAsync<Echo>(message);
+        Assert.Equal(("POST", "{}", "a", 4), (echo!.Method, echo.Body, echo.Header, handler.Calls));
     }
 
     [Fact]

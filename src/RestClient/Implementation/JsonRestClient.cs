@@ -269,6 +269,32 @@ public abstract class JsonRestClient : IJsonRestClient
     }
 
     /// <summary>
+    /// Creates a copy of a <see cref="HttpRequestMessage" /> that was already sent, so that <see cref="RunResilientAsync(HttpRequestMessage)" /> can send it again.
+    /// </summary>
+    /// <param name="message">The message to copy.</param>
+    /// <returns>A new instance of <see cref="HttpRequestMessage" /> with the same method, address, version, content, headers and options.</returns>
+    protected virtual HttpRequestMessage CopyRequestMessage(HttpRequestMessage message)
+    {
+        var result = new HttpRequestMessage(message.Method, message.RequestUri)
+        {
+            Content = message.Content,
+            Version = message.Version,
+            VersionPolicy = message.VersionPolicy,
+        };
+        foreach (var header in message.Headers)
+        {
+            result.Headers.TryAddWithoutValidation(header.Key, header.Value);
+        }
+
+        foreach (var option in message.Options)
+        {
+            result.Options.Set(new HttpRequestOptionsKey<object?>(option.Key), option.Value);
+        }
+
+        return result;
+    }
+
+    /// <summary>
     /// Template method called when options are available to the client.
     /// </summary>
     protected virtual void OptionsAvailable()
@@ -848,7 +874,8 @@ public abstract class JsonRestClient : IJsonRestClient
     /// </remarks>
     protected virtual async ValueTask<HttpResponseMessage> RunResilientAsync(HttpRequestMessage message)
     {
-        return await GetResiliencyPipeline().ExecuteAsync<HttpResponseMessage>(async token => await RunDefaultAsync(message, token)) ?? throw new ApplicationException("Could not execute HTTP request.");
+        var attempts = 0;
+        return await GetResiliencyPipeline().ExecuteAsync<HttpResponseMessage>(async token => await RunDefaultAsync(attempts++ == 0 ? message : CopyRequestMessage(message), token)) ?? throw new ApplicationException("Could not execute HTTP request.");
     }
 
     /// <summary>
