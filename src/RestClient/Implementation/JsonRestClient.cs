@@ -249,11 +249,10 @@ public abstract class JsonRestClient : IJsonRestClient
     /// <returns>A prefilled instance of <see cref="HttpRequestMessage" />.</returns>
     protected virtual HttpRequestMessage CreateRequestMessage(string relativeUrl, HttpMethod method, HttpContent? requestBody)
     {
-        var result = new HttpRequestMessage(method, relativeUrl)
+        return new HttpRequestMessage(method, relativeUrl)
         {
             Content = requestBody,
         };
-        return result;
     }
 
     /// <summary>
@@ -264,8 +263,7 @@ public abstract class JsonRestClient : IJsonRestClient
     /// <returns>A prefilled instance of <see cref="HttpRequestMessage" />.</returns>
     protected virtual HttpRequestMessage CreateRequestMessage(string relativeUrl, HttpMethod method)
     {
-        var result = new HttpRequestMessage(method, relativeUrl);
-        return result;
+        return new HttpRequestMessage(method, relativeUrl);
     }
 
     /// <summary>
@@ -495,8 +493,7 @@ public abstract class JsonRestClient : IJsonRestClient
     /// <inheritdoc cref="IJsonRestClient.PerformDynamicRequestAsync{TRequest}(string, HttpMethod, HttpContent)"/>
     public async Task<IDictionary<string, JsonElement>?> PerformDynamicRequestAsync<TRequest>(string relativeUrl, HttpMethod method, HttpContent requestContent)
     {
-        var result = await PerformRequestAsync<IDictionary<string, JsonElement>>(relativeUrl, method, requestContent);
-        return result;
+        return await PerformRequestAsync<IDictionary<string, JsonElement>>(relativeUrl, method, requestContent);
     }
 
     /// <inheritdoc cref="IJsonRestClient.PerformOnewayRequestAsync(string, HttpMethod)"/>
